@@ -1,5 +1,6 @@
 using Quartz;
 using System;
+using System.Threading.Tasks;
 
 namespace NorleZa.QuartzWorker
 {
@@ -18,10 +19,11 @@ namespace NorleZa.QuartzWorker
         /// </summary>
         public string CronExpression;
 
-        public void Execute(IJobExecutionContext context)
+        public Task Execute(IJobExecutionContext context)
         {
             // Throws if no handler was attached; the sender and event args are always null.
             DoWork(null, null);
+            return Task.CompletedTask;
         }
     }
 }

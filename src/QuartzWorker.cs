@@ -27,7 +27,7 @@ namespace NorleZa.QuartzWorker
             properties["quartz.scheduler.exporter.channelType"] = "tcp";
             properties["quartz.scheduler.exporter.rejectRemoteRequests"] = "true";
             StdSchedulerFactory factory = new StdSchedulerFactory(properties);
-            _scheduler = factory.GetScheduler();
+            _scheduler = factory.GetScheduler().Result;
         }
 
         /// <summary>
@@ -46,8 +46,8 @@ namespace NorleZa.QuartzWorker
             //创建任务触发器  
             //使用cornTrigger规则   
             Quartz.Impl.Triggers.CronTriggerImpl cronTirgger = new Quartz.Impl.Triggers.CronTriggerImpl("trigger" + jobName, "triggergroup" + jobName, jobName, jobGroup, job.CronExpression);
-            _scheduler.AddJob(jobDetail, true);
-            _scheduler.ScheduleJob(cronTirgger);
+            _scheduler.AddJob(jobDetail, true).Wait();
+            _scheduler.ScheduleJob(cronTirgger).Wait();
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace NorleZa.QuartzWorker
         /// </summary>
         public void Start()
         {
-            _scheduler.Start();
+            _scheduler.Start().Wait();
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace NorleZa.QuartzWorker
         public void Stop()
         {
             // Waits for jobs that are running to finish before it returns.
-            _scheduler.Shutdown(true);
+            _scheduler.Shutdown(true).Wait();
         }
     }
 }
