@@ -44,10 +44,10 @@ namespace NorleZa.QuartzWorker
             //任务名称和组构成任务key  
             var jobDetail = new Quartz.Impl.JobDetailImpl(jobName, jobGroup, jobType, true, true);
             //创建任务触发器  
-            //使用cornTrigger规则   
-            Quartz.Impl.Triggers.CronTriggerImpl cronTirgger = new Quartz.Impl.Triggers.CronTriggerImpl("trigger" + jobName, "triggergroup" + jobName, jobName, jobGroup, job.CronExpression);
+            //使用CronTrigger规则   
+            Quartz.Impl.Triggers.CronTriggerImpl cronTrigger = new Quartz.Impl.Triggers.CronTriggerImpl("trigger" + jobName, "triggergroup" + jobName, jobName, jobGroup, job.CronExpression);
             _scheduler.AddJob(jobDetail, true).Wait();
-            _scheduler.ScheduleJob(cronTirgger).Wait();
+            _scheduler.ScheduleJob(cronTrigger).Wait();
         }
 
         /// <summary>
